@@ -100,7 +100,7 @@ namespace ClusterAware
             }
             catch (Exception ex)
             {
-                throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Nodes.GetNodes", ex.Message), ex);
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Nodes.GetNodes", ex.Message), ex);
             }
 
         }
@@ -130,11 +130,11 @@ namespace ClusterAware
             }
             catch (ManagementException mex)
             {
-                throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Nodes.GetNode", mex.Message), mex);
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Nodes.GetNode", mex.Message), mex);
             }
             catch (Exception ex)
             {
-                throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Nodes.GetNode", ex.Message), ex);
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Nodes.GetNode", ex.Message), ex);
             }
 
         }
@@ -177,13 +177,11 @@ namespace ClusterAware
             }
             catch (ManagementException mex)
             {
-                // The message names "Networks.Save" although this saves a node, so error text from
-                // here reads as a network failure.
-                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Networks.Save", mex.Message), mex);
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Nodes.Save", mex.Message), mex);
             }
             catch (Exception ex)
             {
-                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Networks.Save", ex.Message), ex);
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Nodes.Save", ex.Message), ex);
             }
 
         }

@@ -490,9 +490,6 @@ namespace ClusterAware
                                            ? _managerclass.ResourceInstances[resourceName]
                                            : new ClusterWmiHelpper().GetResource(resourceName, _managerclass.ScopeManager);
 
-                // Unlike the other state-changing methods, nothing here refreshes the cached
-                // resource, so with CacheInstances on, the cached state can lag the cluster after
-                // a forced failure.
                 using (ManagementBaseObject inParams = res.Instance.GetMethodParameters("FailResource"))
                 {
                     // Execute the method.
@@ -511,6 +508,12 @@ namespace ClusterAware
                         if (mex1.ErrorCode != ManagementStatus.Failed)
                             throw new ClusterManagerException(string.Format(Resources.Error_MethodExecute,
                                 "Resources.FailResource", mex1.Message), mex1);
+                    }
+
+                    //refresh resources on Manager
+                    if (_managerclass.CacheInstances)
+                    {
+                        _managerclass.Refresh(RefreshOption.Resources, resourceName);
                     }
                 }
             }

@@ -291,7 +291,7 @@ namespace ClusterAwareAdmin
                 // CreateCluster is a static method of the MSCluster_Cluster class, so it is
                 // invoked on the class and not on a cluster instance; both the class and the
                 // parameter object are disposed after the call.
-                using (var iCluster = new ManagementClass(ScopeManager, mp, new ObjectGetOptions()))
+                using (var iCluster = new ManagementClass(new ClusterWmiHelpper().GetScope(Scope, Domain, Machine, Username, Password, Authentication), mp, new ObjectGetOptions()))
                 {
                     using (var methodParams = iCluster.GetMethodParameters("CreateCluster"))
                     {
@@ -600,7 +600,7 @@ namespace ClusterAwareAdmin
 
                         // After the cluster object is refreshed, only the added node's cached
                         // entry is reloaded, not all nodes.
-                        this.Refresh(RefreshOption.Node, nodeName);
+                        this.Refresh(RefreshOption.Nodes, nodeName);
                     }
                 }
             }
@@ -743,7 +743,7 @@ namespace ClusterAwareAdmin
                         ClusterInfo = new ClusterWmiHelpper().GetCluster(ScopeManager);
                         // Cleanup may affect any node, so the whole node cache is refreshed, not
                         // just the named node.
-                        this.Refresh(RefreshOption.Node);
+                        this.Refresh(RefreshOption.Nodes);
                     }
                 }
             }

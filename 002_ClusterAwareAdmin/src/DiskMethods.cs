@@ -186,7 +186,7 @@ namespace ClusterAwareAdmin
             // Only null is rejected; whether the disk is still available is left for AddToCluster
             // to decide.
             if (diskAvailable == null)
-                throw new ClusterManagerException(String.Format(Properties.Resources.Error_ParamNotExist, "DiskAvailable"));
+                throw new ClusterManagerException(String.Format(Properties.Resources.Error_ParamNotExist, "DiskAvailable", diskAvailable));
 
             string objpath=null;
             try

@@ -58,7 +58,7 @@ namespace ClusterAwareAdmin
 
                         // If the caller has requested notification, refresh the instance
                         if (_managerclass.CacheInstances)
-                            _managerclass.Refresh(RefreshOption.Group, groupName);
+                            _managerclass.Refresh(RefreshOption.Groups, groupName);
                     }
                 }
             }
@@ -165,7 +165,7 @@ namespace ClusterAwareAdmin
                         // reloaded under the new name; refreshing the old name alone would leave a
                         // stale entry.
                         _managerclass.GroupInstances.Remove(groupName);
-                        _managerclass.Refresh(RefreshOption.Group, newgroupName);
+                        _managerclass.Refresh(RefreshOption.Groups, newgroupName);
                     }
                 }
             }
@@ -269,7 +269,7 @@ namespace ClusterAwareAdmin
 
                     // If the caller has requested notification, refresh the instance
                     if (_managerclass.CacheInstances)
-                        _managerclass.Refresh(RefreshOption.Group, groupName);
+                        _managerclass.Refresh(RefreshOption.Groups, groupName);
                 }
             }
             catch (ManagementException mex)
@@ -317,7 +317,7 @@ namespace ClusterAwareAdmin
 
                     // If the caller has requested notification, refresh the instance
                     if (_managerclass.CacheInstances)
-                        _managerclass.Refresh(RefreshOption.Group, groupName);
+                        _managerclass.Refresh(RefreshOption.Groups, groupName);
                 }
             }
             catch (ManagementException mex)

@@ -62,7 +62,7 @@ namespace ClusterAwareAdmin
                         // the network is reloaded under its new name, so the cache never holds
                         // both.
                         _managerclass.NetworkInstances.Remove(networkName);
-                        _managerclass.Refresh(RefreshOption.Network, newNetworkName);
+                        _managerclass.Refresh(RefreshOption.Networks, newNetworkName);
                     }
                 }
             }

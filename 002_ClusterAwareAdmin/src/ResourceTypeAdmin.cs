@@ -65,7 +65,7 @@ namespace ClusterAwareAdmin
 
                         // If the caller has requested notification, refresh the instance
                         if (_managerclass.CacheInstances)
-                            _managerclass.Refresh(RefreshOption.ResourceType, resourcetypeName);
+                            _managerclass.Refresh(RefreshOption.ResourceTypes, resourcetypeName);
                     }
                 }
             }
@@ -98,14 +98,13 @@ namespace ClusterAwareAdmin
 
             try
             {
-                // The WMI object for the type is fetched through the helper's GetNode using the
-                // resource type name, and DeleteResourceType is invoked on the instance it
-                // returns.
-                NodeProperty node = new ClusterWmiHelpper().GetNode(resourcetypeName, _managerclass.ScopeManager);
+                // The WMI object for the type is fetched through the helper's GetResourceType, and
+                // DeleteResourceType is invoked on the instance it returns.
+                ResourceTypeProperty resourcetype = new ClusterWmiHelpper().GetResourceType(resourcetypeName, _managerclass.ScopeManager);
 
-                using (ManagementBaseObject inParams = node.Instance.GetMethodParameters("DeleteResourceType"))
+                using (ManagementBaseObject inParams = resourcetype.Instance.GetMethodParameters("DeleteResourceType"))
                 {
-                    node.Instance.InvokeMethod("DeleteResourceType", inParams, null);
+                    resourcetype.Instance.InvokeMethod("DeleteResourceType", inParams, null);
     
                     // If the caller has requested notification, refresh the instance
                     if (_managerclass.CacheInstances)

@@ -133,9 +133,9 @@ namespace ClusterAwareWMI
         {
             if (!scope.IsConnected)
                 scope.Connect();
-            // groupName is concatenated into the WQL literal without escaping; a single quote in a
-            // name ends the literal early.
-            ObjectQuery oQuery = new ObjectQuery("SELECT * FROM MSCluster_ResourceGroup where Name='" + groupName + "'");
+            // Backslashes in groupName are doubled for the WQL literal, as GetResource does; a single
+            // quote in a name still ends the literal early.
+            ObjectQuery oQuery = new ObjectQuery("SELECT * FROM MSCluster_ResourceGroup where Name='" + groupName.Replace("\\", "\\\\") + "'");
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, oQuery);
             var queryCollection = searcher.Get();
             return queryCollection.Cast<ManagementObject>().Select(queryObj => new GroupProperty(queryObj)).FirstOrDefault();
@@ -195,7 +195,7 @@ namespace ClusterAwareWMI
             ManagementObjectSearcher searchernode = new ManagementObjectSearcher(scope, oQuerynode);
             var queryCollectionnode = searchernode.Get();
             // Same path handling as for resources: prefix and quotes removed here, doubled
-            // backslashes collapsed before GetGroup, which does not re-escape them.
+            // backslashes collapsed before GetGroup, which doubles them again.
             var groups = queryCollectionnode.Cast<ManagementObject>().Select(s => s["PartComponent"].ToString().Replace("MSCluster_ResourceGroup.Name=\"", "").Replace("\"", "")).ToList();
             return groups.Select(grp => GetGroup(grp.Replace("\\\\", "\\"), scope)).ToArray();
         }
@@ -428,7 +428,7 @@ namespace ClusterAwareWMI
         {
             if (!scope.IsConnected)
                 scope.Connect();
-            ObjectQuery oQuery = new ObjectQuery("SELECT * FROM MSCluster_Disk where Name='" + diskName + "'");
+            ObjectQuery oQuery = new ObjectQuery("SELECT * FROM MSCluster_Disk where Name='" + diskName.Replace("\\", "\\\\") + "'");
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, oQuery);
             var queryCollection = searcher.Get();
             return queryCollection.Cast<ManagementObject>().Select(queryObj => new DiskProperty(queryObj)).FirstOrDefault();
@@ -541,8 +541,8 @@ namespace ClusterAwareWMI
             ManagementObjectSearcher searcherresource = new ManagementObjectSearcher(scope, oQueryResource);
             var queryCollectionResource = searcherresource.Get();
             var res = queryCollectionResource.Cast<ManagementObject>().Select(s => s["PartComponent"].ToString().Replace("MSCluster_Disk.Name=\"", "").Replace("\"", "")).ToList();
-            // GetDisk puts the name into its query without escaping, so collapsing the doubled
-            // backslashes here leaves a single backslash in the WQL literal.
+            // GetDisk doubles the backslashes again when it builds its WQL literal, as GetResource
+            // does.
             return res.Select(dsk => GetDisk(dsk.Replace("\\\\", "\\"), scope)).ToArray();
         }
         /// <summary>
