@@ -1,21 +1,15 @@
 namespace ClusterAwareProperties
 {
     /// <summary>
-    /// Names of the built-in cluster resource types, and the conversions between a type name and
-    /// WindowsResourcetype.
+    /// Conversions between a resource type name and WindowsResourcetype.
     /// </summary>
     public static class ResourceTypeNamesConstants
     {
-        public const string PhysicalDisk = "Physical Disk";
-        public const string IpAddress = "IP Address";
-        public const string NetworkName = "Network Name";
-        public const string GenericService = "Generic Service";
-        public const string GenericApplication = "Generic Application";
-        public const string FileServer = "File Server";
-        public const string FileShare = "File Share";
-
+        // The Windows names of the built-in types, at the index of their WindowsResourcetype value.
         private static readonly string[] Names =
-            { null, PhysicalDisk, IpAddress, NetworkName, GenericService, GenericApplication, FileServer, FileShare };
+        {
+            null, "Physical Disk", "IP Address", "Network Name", "Generic Service", "Generic Application", "File Server", "File Share"
+        };
 
         /// <summary>
         /// Gives the built-in type a name stands for, or Other for any other name.
