@@ -191,8 +191,9 @@ namespace System.Management
                     case Group + ".CreateGroup":
                         Unused(Group, Text(args, "GroupName"));
                         var created = New(Group, Text(args, "GroupName"), "State", GroupOffline, "PersistentState", false);
-                        if (FirstUpNode() != null)
-                            created.Link("OwnerNode").Add(FirstUpNode());
+                        string owner = FirstUpNode();
+                        if (owner != null)
+                            created.Link("OwnerNode").Add(owner);
                         Add(created);
                         break;
                     case Group + ".DeleteGroup":

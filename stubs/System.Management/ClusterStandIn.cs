@@ -226,12 +226,17 @@ namespace System.Management
             @"^\s*select\s+\*\s+from\s+(\w+)(?:\s+where\s+(\w+)\s*=\s*(['""].*))?\s*$",
             RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
-        internal static string QueriedClass(string query)
+        private static Match Parse(string query)
         {
             var match = QueryPattern.Match(query);
             if (!match.Success)
                 throw new ManagementException(ManagementStatus.InvalidQuery, "Invalid query " + query);
-            return match.Groups[1].Value;
+            return match;
+        }
+
+        internal static string QueriedClass(string query)
+        {
+            return Parse(query).Groups[1].Value;
         }
 
         /// <summary>
@@ -239,9 +244,7 @@ namespace System.Management
         /// </summary>
         internal static List<ManagementObject> Query(ManagementScope scope, string query)
         {
-            var match = QueryPattern.Match(query);
-            if (!match.Success)
-                throw new ManagementException(ManagementStatus.InvalidQuery, "Invalid query " + query);
+            var match = Parse(query);
             string className = match.Groups[1].Value, property = match.Groups[2].Value;
             int end;
             string literal = match.Groups[3].Success ? Unquote(match.Groups[3].Value, 0, out end) : null;
