@@ -74,15 +74,19 @@ namespace ClusterAware
 
             #region Remote Data
 
-            // Every exception from the remote lookup is swallowed and read as "not found", so this
-            // method never throws once past the argument checks.
+            // An exception from the remote lookup is thrown with its cause, so a failed lookup is
+            // not read as "not found".
             try
             {
                 var wmihelpper = new ClusterWmiHelpper();
                 var group = wmihelpper.GetGroup(groupName, _managerclass.ScopeManager);
                 return group != null;
             }
-            catch { return false; }
+            catch (Exception ex)
+            {
+                string errorMsg = string.Format(Resources.Error_MethodExecute, "Groups.ExistGroup", ex.Message);
+                throw new ClusterManagerException(errorMsg, ex);
+            }
 
             #endregion
         }
@@ -149,8 +153,8 @@ namespace ClusterAware
 
             if (_managerclass.CacheInstances)
             {
-                // A miss in the cache throws here instead of returning null, unlike the remote
-                // path, whose result is passed straight back.
+                // A miss in the cache throws here instead of returning null, as a miss of the
+                // remote path does below.
                 if(!_managerclass.GroupInstances.ContainsKey(groupName))
                     throw new ClusterManagerException(
                         string.Format(Resources.Error_ParamNotExist, "Group", groupName));
@@ -161,10 +165,11 @@ namespace ClusterAware
 
             #region Remote Data
 
+            GroupProperty group;
             try
             {
                 var wmiHelpper = new ClusterWmiHelpper();
-                return wmiHelpper.GetGroup(groupName, _managerclass.ScopeManager);
+                group = wmiHelpper.GetGroup(groupName, _managerclass.ScopeManager);
             }
             catch (ManagementException ex)
             {
@@ -176,6 +181,10 @@ namespace ClusterAware
                 string errorMsg = string.Format(Resources.Error_MethodExecute, "Groups.GetGroup", ex.Message);
                 throw new ClusterManagerException(errorMsg, ex);
             }
+            if (group == null)
+                throw new ClusterManagerException(
+                    string.Format(Resources.Error_ParamNotExist, "Group", groupName));
+            return group;
 
             #endregion
         }
@@ -194,9 +203,8 @@ namespace ClusterAware
             if (string.IsNullOrEmpty(groupName))
                 throw new ClusterManagerException(
                     string.Format(Resources.Error_ParamEmpty, "groupName"));
-            // Any failure in the remote lookup makes ExistGroup return false, so a connection or
-            // query error also surfaces here as "group does not exist" rather than as the
-            // underlying error.
+            // A failure in the remote lookup makes ExistGroup throw, so a connection or query
+            // error surfaces here as the underlying error rather than as "group does not exist".
             if (!ExistGroup(groupName))
                 throw new ClusterManagerException(
                     string.Format(Resources.Error_ParamNotExist, "Group", groupName));

@@ -268,7 +268,7 @@ namespace ClusterAware
             this.GroupInstances = null;
             this.ResourceInstances = null;
             this.NodeInstances = null;
-            this.NodeInstances = null;
+            this.ResourceTypeInstances = null;
             this.NetworkInstances = null;
             this.NetworkInterfaceInstances = null;
             this.ScopeManager = null;
@@ -393,18 +393,20 @@ namespace ClusterAware
                     var wmiHelperG = new ClusterWmiHelpper();
                     // With a name, only that entry is fetched and then inserted or overwritten.
                     // With null, the whole dictionary is rebuilt from the cluster, which drops
-                    // entries for objects that no longer exist.
+                    // entries for objects that no longer exist. Either way the replaced objects
+                    // are disposed, as Connect and Disconnect dispose the whole cache.
                     if (nameObject != null)
                     {
                         if (this.GroupInstances.ContainsKey(nameObject))
-                            this.GroupInstances[nameObject] = wmiHelperG.GetGroup(nameObject, this.ScopeManager);
+                            ReplaceManagementObject(this.GroupInstances, nameObject, wmiHelperG.GetGroup(nameObject, this.ScopeManager));
                         else
                             this.GroupInstances.Add(nameObject, wmiHelperG.GetGroup(nameObject, this.ScopeManager));
                     }
                     else
                     {
                         // A new dictionary is assigned rather than the old one being cleared, so
-                        // code that held the previous dictionary keeps the old contents.
+                        // code that held the previous dictionary keeps the old, disposed contents.
+                        DisposeManagementObjects(this.GroupInstances.Values);
                         this.GroupInstances = new Dictionary<string, GroupProperty>();
                         foreach (var groupname in wmiHelperG.GetGroups(this.ScopeManager))
                             this.GroupInstances.Add(groupname.Name, groupname);
@@ -418,12 +420,13 @@ namespace ClusterAware
                     if (nameObject != null)
                     {
                         if (this.ResourceInstances.ContainsKey(nameObject))
-                            this.ResourceInstances[nameObject] = wmiHelperR.GetResource(nameObject, this.ScopeManager);
+                            ReplaceManagementObject(this.ResourceInstances, nameObject, wmiHelperR.GetResource(nameObject, this.ScopeManager));
                         else
                             this.ResourceInstances.Add(nameObject, wmiHelperR.GetResource(nameObject, this.ScopeManager));
                     }
                     else
                     {
+                        DisposeManagementObjects(this.ResourceInstances.Values);
                         this.ResourceInstances = new Dictionary<string, ResourceProperty>();
                         foreach (var resouce in wmiHelperR.GetResources(this.ScopeManager))
                             this.ResourceInstances.Add(resouce.Name, resouce);
@@ -437,12 +440,13 @@ namespace ClusterAware
                     if (nameObject != null)
                     {
                         if (this.NodeInstances.ContainsKey(nameObject))
-                            this.NodeInstances[nameObject] = wmiHelperN.GetNode(nameObject, this.ScopeManager);
+                            ReplaceManagementObject(this.NodeInstances, nameObject, wmiHelperN.GetNode(nameObject, this.ScopeManager));
                         else
                             this.NodeInstances.Add(nameObject, wmiHelperN.GetNode(nameObject, this.ScopeManager));
                     }
                     else
                     {
+                        DisposeManagementObjects(this.NodeInstances.Values);
                         this.NodeInstances = new Dictionary<string, NodeProperty>();
                         foreach (var node in wmiHelperN.GetNodes(this.ScopeManager))
                             this.NodeInstances.Add(node.Name, node);
@@ -456,12 +460,13 @@ namespace ClusterAware
                     if (nameObject != null)
                     {
                         if (this.ResourceTypeInstances.ContainsKey(nameObject))
-                            this.ResourceTypeInstances[nameObject] = wmiHelperRT.GetResourceType(nameObject, this.ScopeManager);
+                            ReplaceManagementObject(this.ResourceTypeInstances, nameObject, wmiHelperRT.GetResourceType(nameObject, this.ScopeManager));
                         else
                             this.ResourceTypeInstances.Add(nameObject, wmiHelperRT.GetResourceType(nameObject, this.ScopeManager));
                     }
                     else
                     {
+                        DisposeManagementObjects(this.ResourceTypeInstances.Values);
                         this.ResourceTypeInstances = new Dictionary<string, ResourceTypeProperty>();
                         foreach (var typeinstance in wmiHelperRT.GetResourceTypes(this.ScopeManager))
                             this.ResourceTypeInstances.Add(typeinstance.Name, typeinstance);
@@ -475,12 +480,13 @@ namespace ClusterAware
                     if (nameObject != null)
                     {
                         if (this.NetworkInstances.ContainsKey(nameObject))
-                            this.NetworkInstances[nameObject] = wmiHelperNet.GetNetwork(nameObject, this.ScopeManager);
+                            ReplaceManagementObject(this.NetworkInstances, nameObject, wmiHelperNet.GetNetwork(nameObject, this.ScopeManager));
                         else
                             this.NetworkInstances.Add(nameObject, wmiHelperNet.GetNetwork(nameObject, this.ScopeManager));
                     }
                     else
                     {
+                        DisposeManagementObjects(this.NetworkInstances.Values);
                         this.NetworkInstances = new Dictionary<string, NetworkProperty>();
                         foreach (var networkinstance in wmiHelperNet.GetNetworks(this.ScopeManager))
                             this.NetworkInstances.Add(networkinstance.Name, networkinstance);
@@ -494,12 +500,13 @@ namespace ClusterAware
                     if (nameObject != null)
                     {
                         if (this.NetworkInterfaceInstances.ContainsKey(nameObject))
-                            this.NetworkInterfaceInstances[nameObject] = wmiHelperNif.GetNetworkInterface(nameObject, this.ScopeManager);
+                            ReplaceManagementObject(this.NetworkInterfaceInstances, nameObject, wmiHelperNif.GetNetworkInterface(nameObject, this.ScopeManager));
                         else
                             this.NetworkInterfaceInstances.Add(nameObject, wmiHelperNif.GetNetworkInterface(nameObject, this.ScopeManager));
                     }
                     else
                     {
+                        DisposeManagementObjects(this.NetworkInterfaceInstances.Values);
                         this.NetworkInterfaceInstances = new Dictionary<string, NetworkInterfaceProperty>();
                         foreach (var ifaceinstance in wmiHelperNif.GetNetworkInterfaces(this.ScopeManager))
                             this.NetworkInterfaceInstances.Add(ifaceinstance.Name, ifaceinstance);
@@ -687,34 +694,51 @@ namespace ClusterAware
         #region Private Methods
 
         /// <summary>
-        /// Each cached property's Instance is cast to IDisposable and disposed. All dictionaries
-        /// may be null here, as before the first Connect or after Disconnect.
+        /// Each cached property is disposed, which disposes its Instance. All dictionaries may be
+        /// null here, as before the first Connect or after Disconnect.
         /// </summary>
         private void DisposeManagementObjects()
         {
             if (this.GroupInstances != null)
-                foreach (var objinstance in this.GroupInstances)
-                    (objinstance.Value.Instance as IDisposable).Dispose();
+                DisposeManagementObjects(this.GroupInstances.Values);
 
             if (this.ResourceInstances != null)
-                foreach (var objinstance in this.ResourceInstances)
-                    (objinstance.Value.Instance as IDisposable).Dispose();
+                DisposeManagementObjects(this.ResourceInstances.Values);
 
             if (this.NodeInstances != null)
-                foreach (var objinstance in this.NodeInstances)
-                    (objinstance.Value.Instance as IDisposable).Dispose();
+                DisposeManagementObjects(this.NodeInstances.Values);
 
             if (this.ResourceTypeInstances != null)
-                foreach (var objinstance in this.ResourceTypeInstances)
-                    (objinstance.Value.Instance as IDisposable).Dispose();
+                DisposeManagementObjects(this.ResourceTypeInstances.Values);
 
             if (this.NetworkInstances != null)
-                foreach (var objinstance in this.NetworkInstances)
-                    (objinstance.Value.Instance as IDisposable).Dispose();
+                DisposeManagementObjects(this.NetworkInstances.Values);
 
             if (this.NetworkInterfaceInstances != null)
-                foreach (var objinstance in this.NetworkInterfaceInstances)
-                    (objinstance.Value.Instance as IDisposable).Dispose();
+                DisposeManagementObjects(this.NetworkInterfaceInstances.Values);
+        }
+
+        /// <summary>
+        /// Puts a fetched object in the cache in place of the one cached under its name, which is
+        /// disposed once it is replaced.
+        /// </summary>
+        private static void ReplaceManagementObject<T>(Dictionary<string, T> instances, string name, T instance) where T : class, IDisposable
+        {
+            T replaced = instances[name];
+            instances[name] = instance;
+            if (replaced != null)
+                replaced.Dispose();
+        }
+
+        /// <summary>
+        /// Disposes cached objects; a null entry, cached when Refresh was given a name that was
+        /// not found, is skipped.
+        /// </summary>
+        private static void DisposeManagementObjects(IEnumerable<IDisposable> instances)
+        {
+            foreach (var objinstance in instances)
+                if (objinstance != null)
+                    objinstance.Dispose();
         }
 
         #endregion
@@ -738,10 +762,11 @@ namespace ClusterAware
                 try
                 {
                     eventWatcher.Options = new EventWatcherOptions(null, timeOut, 1);
-                    // When no event arrives within the timeout, WaitForNextEvent throws. The empty
-                    // catch below swallows that and loops again. It also swallows any exception
-                    // thrown by a subscriber's handler, so a failing handler never ends
-                    // monitoring.
+                    // When no event arrives within the timeout, WaitForNextEvent throws a timeout,
+                    // which the catch below swallows before looping again. Any other WMI error,
+                    // such as a lost connection, ends the loop instead of spinning on it. An
+                    // exception thrown by a subscriber's handler is swallowed, so a failing
+                    // handler never ends monitoring.
                     var eventArgs = new EventResourceStateChangePropety(eventWatcher.WaitForNextEvent());
                     // Handlers run on this watcher thread, not on the thread that enabled the
                     // watcher. Callers that touch UI or shared state must marshal or lock
@@ -749,10 +774,15 @@ namespace ClusterAware
                     if (this.ResourceStateChange != null)
                         this.ResourceStateChange(this, eventArgs);
                 }
+                catch (ManagementException mex)
+                {
+                    if (mex.ErrorCode != ManagementStatus.Timedout)
+                        break;
+                }
                 catch { }
             }
-            // The watcher is stopped and released only here, after the abort flag ends the loop. A
-            // thread waiting on WaitForNextEvent leaves within one timeout period.
+            // The watcher is stopped and released only here, after the abort flag or a WMI error
+            // ends the loop. A thread waiting on WaitForNextEvent leaves within one timeout period.
             eventWatcher.Stop();
             eventWatcher.Dispose();
         }
@@ -770,12 +800,17 @@ namespace ClusterAware
                 try
                 {
                     eventWatcher.Options = new EventWatcherOptions(null, timeOut, 1);
-                    // Timeouts and handler exceptions both land in the empty catch, so the loop
-                    // keeps polling until the abort flag is set. Handlers run on this background
-                    // thread.
+                    // Timeouts and handler exceptions are swallowed below, so the loop keeps
+                    // polling until the abort flag is set; any other WMI error ends it. Handlers
+                    // run on this background thread.
                     var eventArgs = new EventResourceStateChangePropety(eventWatcher.WaitForNextEvent());
                     if (this.GroupStateChange != null)
                         this.GroupStateChange(this, eventArgs);
+                }
+                catch (ManagementException mex)
+                {
+                    if (mex.ErrorCode != ManagementStatus.Timedout)
+                        break;
                 }
                 catch { }
             }
@@ -797,10 +832,16 @@ namespace ClusterAware
                 {
                     eventWatcher.Options = new EventWatcherOptions(null, timeOut, 1);
                     // A timeout throws and is swallowed below, and handler exceptions are
-                    // swallowed the same way. ClusterObjectAdd is raised on this watcher thread.
+                    // swallowed the same way; any other WMI error ends the loop. ClusterObjectAdd
+                    // is raised on this watcher thread.
                     var eventArgs = new EventResourceStateChangePropety(eventWatcher.WaitForNextEvent());
                     if (this.ClusterObjectAdd != null)
                         this.ClusterObjectAdd(this, eventArgs);
+                }
+                catch (ManagementException mex)
+                {
+                    if (mex.ErrorCode != ManagementStatus.Timedout)
+                        break;
                 }
                 catch { }
             }
@@ -822,11 +863,16 @@ namespace ClusterAware
                 {
                     eventWatcher.Options = new EventWatcherOptions(null, timeOut, 1);
                     // A timeout throws and is swallowed below, and handler exceptions are
-                    // swallowed the same way. ClusterObjectRemove is raised on this watcher
-                    // thread.
+                    // swallowed the same way; any other WMI error ends the loop.
+                    // ClusterObjectRemove is raised on this watcher thread.
                     var eventArgs = new EventResourceStateChangePropety(eventWatcher.WaitForNextEvent());
                     if (this.ClusterObjectRemove != null)
                         this.ClusterObjectRemove(this, eventArgs);
+                }
+                catch (ManagementException mex)
+                {
+                    if (mex.ErrorCode != ManagementStatus.Timedout)
+                        break;
                 }
                 catch { }
             }
@@ -841,7 +887,7 @@ namespace ClusterAware
         /// <summary>
         /// Encerra nossa conexão no cluster, libera os threads dos monitoramentos caso ativados, libera cache alocado
         /// </summary>
-        public void Dispose()
+        public virtual void Dispose()
         {
             // When connected, Disconnect already does everything below. The repeated steps cover a
             // manager that was never connected or has already been disconnected; each step is a
@@ -856,7 +902,7 @@ namespace ClusterAware
             this.GroupInstances = null;
             this.ResourceInstances = null;
             this.NodeInstances = null;
-            this.NodeInstances = null;
+            this.ResourceTypeInstances = null;
             this.NetworkInstances = null;
             this.NetworkInterfaceInstances = null;
             this.ScopeManager = null;

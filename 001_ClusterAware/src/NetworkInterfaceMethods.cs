@@ -46,7 +46,7 @@ namespace ClusterAware
         /// </summary>
         /// <param name="networkInterfaceName">The name of the network interface</param>
         /// <returns>true if a network interface with the specified name was found in the cluster; otherwise, false. </returns>
-        /// <exception cref="ClusterManagerException">thrown if not connected</exception>
+        /// <exception cref="ClusterManagerException">thrown if not connected or the lookup fails</exception>
         public bool ExistNetworkInterface(string networkInterfaceName)
         {
             // Unlike the other lookups, the name is not checked for null or empty here; in cache
@@ -58,16 +58,16 @@ namespace ClusterAware
             if (_managerclass.CacheInstances)
                 return _managerclass.NetworkInterfaceInstances.ContainsKey(networkInterfaceName);
 
-            // Any exception from the WMI lookup is turned into false, so a failed query and a
-            // missing interface look the same.
+            // A failed WMI lookup is reported as an error, so it is not mistaken for a missing
+            // interface.
             try
             {
                 NetworkInterfaceProperty networkInterfaceProperty = new ClusterWmiHelpper().GetNetworkInterface(networkInterfaceName, _managerclass.ScopeManager);
                 return networkInterfaceProperty != null;
             }
-            catch
+            catch (Exception ex)
             {
-                return false;
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "NetworkInterfaces.ExistNetworkInterface", ex.Message), ex);
             }
         }
 
@@ -110,17 +110,17 @@ namespace ClusterAware
             if (!_managerclass.IsConnected) throw new ClusterManagerException(Properties.Resources.Error_NotConnected);
             if (string.IsNullOrEmpty(networkInterfaceName)) throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamEmpty, "networkInterfaceName"));
 
-            // A cache miss throws a not-exist error, but the WMI path below does not check for a
-            // null result.
+            // A cache miss and a null result of the WMI path below both throw a not-exist error.
             if (_managerclass.CacheInstances)
                 if (!_managerclass.NetworkInterfaceInstances.ContainsKey(networkInterfaceName))
                     throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "NetworkInterface", networkInterfaceName));
                 else
                     return _managerclass.NetworkInterfaceInstances[networkInterfaceName];
 
+            NetworkInterfaceProperty networkInterface;
             try
             {
-                return new ClusterWmiHelpper().GetNetworkInterface(networkInterfaceName, _managerclass.ScopeManager);
+                networkInterface = new ClusterWmiHelpper().GetNetworkInterface(networkInterfaceName, _managerclass.ScopeManager);
             }
             catch (ManagementException mex)
             {
@@ -130,7 +130,9 @@ namespace ClusterAware
             {
                 throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "NetworkInterfaces.GetNetworkInterface", ex.Message), ex);
             }
-
+            if (networkInterface == null)
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "NetworkInterface", networkInterfaceName));
+            return networkInterface;
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace ClusterAware
         /// </summary>
         /// <param name="networkName">The case-insensitive name of the network </param>
         /// <returns>true if a network with the specified name was found in the cluster; otherwise, false. </returns>
-        /// <exception cref="ClusterManagerException">thrown if not connected or the network name is empty</exception>
+        /// <exception cref="ClusterManagerException">thrown if not connected, the network name is empty or the lookup fails</exception>
         public bool ExistNetwork(string networkName)
         {
             // Connection is checked first, then the name; both throw ClusterManagerException
@@ -58,15 +58,15 @@ namespace ClusterAware
             if (_managerclass.CacheInstances)
                 return _managerclass.NetworkInstances.ContainsKey(networkName);
 
-            // Errors from the WMI lookup are swallowed and reported as false.
+            // Errors from the WMI lookup are reported as errors, not as a missing network.
             try
             {
                 NetworkProperty networkProperty = new ClusterWmiHelpper().GetNetwork(networkName, _managerclass.ScopeManager);
                 return networkProperty != null;
             }
-            catch
+            catch (Exception ex)
             {
-                return false;
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Networks.ExistNetwork", ex.Message), ex);
             }
 
         }
@@ -108,17 +108,17 @@ namespace ClusterAware
             if (!_managerclass.IsConnected) throw new ClusterManagerException(Properties.Resources.Error_NotConnected);
             if (string.IsNullOrEmpty(networkName)) throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamEmpty, "networkName"));
 
-            // With caching on, an unknown name throws; without it, the WMI helper's result is
-            // returned as is, which may be null.
+            // An unknown name throws, whether it is missed in the cache or by the WMI helper.
             if (_managerclass.CacheInstances)
                 if (!_managerclass.NetworkInstances.ContainsKey(networkName))
                     throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Network", networkName));
                 else
                     return _managerclass.NetworkInstances[networkName];
 
+            NetworkProperty network;
             try
             {
-                return new ClusterWmiHelpper().GetNetwork(networkName, _managerclass.ScopeManager);
+                network = new ClusterWmiHelpper().GetNetwork(networkName, _managerclass.ScopeManager);
             }
             catch (ManagementException mex)
             {
@@ -128,7 +128,9 @@ namespace ClusterAware
             {
                 throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Networks.GetNetwork", ex.Message), ex);
             }
-
+            if (network == null)
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Network", networkName));
+            return network;
         }
 
         /// <summary>
@@ -143,7 +145,7 @@ namespace ClusterAware
             if (networkClass == null) throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamEmpty, "Networkclass"));
 
             // Saving requires an existing network: the dictionary key is checked in cache mode,
-            // and ExistNetwork otherwise, so any WMI error there becomes a not-exist error.
+            // and ExistNetwork otherwise, which throws any WMI error as itself.
             if (_managerclass.CacheInstances)
             {
                 if (!_managerclass.NetworkInstances.ContainsKey(networkClass.Name))

@@ -47,7 +47,7 @@ namespace ClusterAware
         /// </summary>
         /// <param name="nodeName">The case-insensitive name of the node </param>
         /// <returns>true if a node with the specified name was found in the cluster; otherwise, false. </returns>
-        /// <exception cref="ClusterManagerException">thrown if not connected or the node name is empty</exception>
+        /// <exception cref="ClusterManagerException">thrown if not connected, the node name is empty or the lookup fails</exception>
         public bool ExistNode(string nodeName)
         {
             // The connection check comes before the argument check, so a disconnected manager
@@ -61,16 +61,16 @@ namespace ClusterAware
             if (_managerclass.CacheInstances)
                 return _managerclass.NodeInstances.ContainsKey(nodeName);
 
-            // Any failure of the WMI lookup, including a lost connection, is reported as false
-            // rather than thrown, so callers cannot tell "absent" from "lookup failed".
+            // A failure of the WMI lookup, such as a lost connection, is thrown rather than
+            // reported as false, so callers can tell "absent" from "lookup failed".
             try
             {
                 NodeProperty nodeProperty = new ClusterWmiHelpper().GetNode(nodeName, _managerclass.ScopeManager);
                 return nodeProperty != null;
             }
-            catch
+            catch (Exception ex)
             {
-                return false;
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Nodes.ExistNode", ex.Message), ex);
             }
 
         }
@@ -116,17 +116,18 @@ namespace ClusterAware
             if (!_managerclass.IsConnected) throw new ClusterManagerException(Properties.Resources.Error_NotConnected);
             if (string.IsNullOrEmpty(nodeName)) throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamEmpty, "nodeName"));
 
-            // In cache mode a missing key throws here, while the WMI path below returns whatever
-            // GetNode gives, which may be null for an unknown node.
+            // In cache mode a missing key throws here, and the WMI path below throws the same
+            // error when GetNode finds no node.
             if (_managerclass.CacheInstances)
                 if (!_managerclass.NodeInstances.ContainsKey(nodeName))
                     throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Node", nodeName));
                 else
                     return _managerclass.NodeInstances[nodeName];
 
+            NodeProperty node;
             try
             {
-                return new ClusterWmiHelpper().GetNode(nodeName, _managerclass.ScopeManager);
+                node = new ClusterWmiHelpper().GetNode(nodeName, _managerclass.ScopeManager);
             }
             catch (ManagementException mex)
             {
@@ -136,7 +137,9 @@ namespace ClusterAware
             {
                 throw new ClusterManagerException(string.Format(Properties.Resources.Error_MethodExecute, "Nodes.GetNode", ex.Message), ex);
             }
-
+            if (node == null)
+                throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Node", nodeName));
+            return node;
         }
 
         /// <summary>
@@ -154,8 +157,7 @@ namespace ClusterAware
             {
                 // Existence is checked before saving so an unknown name fails with a not-exist
                 // error before anything is written; the cache path only checks the dictionary key,
-                // and the other path goes through ExistNode, which also swallows WMI errors as
-                // false.
+                // and the other path goes through ExistNode, which throws WMI errors as they are.
                 if (!_managerclass.NodeInstances.ContainsKey(nodeClass.Name))
                     throw new ClusterManagerException(string.Format(Properties.Resources.Error_ParamNotExist, "Node", nodeClass.Name));
             }

@@ -60,15 +60,14 @@ namespace ClusterAware
             //get from wmi server
             try
             {
-                // Any failure of the WMI lookup, not only "not found", is reported as false.
-                // Callers therefore turn connection or permission errors into a "resource does not
-                // exist" exception.
+                // Only "not found" is reported as false; a connection or permission error of the
+                // WMI lookup is thrown with its cause.
                 var res = new ClusterWmiHelpper().GetResource(resourceName, _managerclass.ScopeManager);
                 return (res != null);
             }
-            catch
+            catch (Exception ex)
             {
-                return false;
+                throw new ClusterManagerException(string.Format(Resources.Error_MethodExecute, "Resources.ExistResource", ex.Message), ex);
             }
         }
 
@@ -115,11 +114,12 @@ namespace ClusterAware
             
            
             //call server
+            ResourceProperty resource;
             try
             {
-                // Without caching, a null result from the helper is returned as is; unlike the
-                // cached path, there is no "not exist" check.
-                return new ClusterWmiHelpper().GetResource(resourceName, _managerclass.ScopeManager);
+                // Without caching, a null result from the helper gets the same "not exist" error
+                // as the cached path, below.
+                resource = new ClusterWmiHelpper().GetResource(resourceName, _managerclass.ScopeManager);
             }
             catch (ManagementException mex)
             {
@@ -129,6 +129,9 @@ namespace ClusterAware
             {
                 throw new ClusterManagerException(string.Format(Resources.Error_MethodExecute, "Resources.GetResource", ex.Message), ex);
             }
+            if (resource == null)
+                throw new ClusterManagerException(string.Format(Resources.Error_ParamNotExist, "Resource", resourceName));
+            return resource;
         }
 
         public void TakeOffline(String resourceName, uint segtimeout)

@@ -74,9 +74,9 @@ namespace ClusterAware
                 ResourceTypeProperty restypes = new ClusterWmiHelpper().GetResourceType(resourceTypeName, _managerclass.ScopeManager);
                 return !(restypes == null);
             }
-            catch
+            catch (Exception ex)
             {
-                return false;
+                throw new ClusterManagerException(string.Format(Resources.Error_MethodExecute, "ResourceTypes.ExistResourceType", ex.Message), ex);
             }
         }
 
@@ -134,11 +134,12 @@ namespace ClusterAware
                 }
             }
 
+            ResourceTypeProperty resourcetype;
             try
             {
-                // Without caching, the WMI helper's result is returned as is, with no null check,
-                // so a missing type is reported however the helper reports it.
-                return _managerclass.CacheInstances ? _managerclass.ResourceTypeInstances[resourcetypeName] : new ClusterWmiHelpper().GetResourceType(resourcetypeName, _managerclass.ScopeManager);
+                // Without caching, a null result of the WMI helper gets the same not-exist error
+                // as a cache miss, below.
+                resourcetype = _managerclass.CacheInstances ? _managerclass.ResourceTypeInstances[resourcetypeName] : new ClusterWmiHelpper().GetResourceType(resourcetypeName, _managerclass.ScopeManager);
             }
             catch (System.Management.ManagementException ex)
             {
@@ -148,6 +149,11 @@ namespace ClusterAware
             {
                 throw new ClusterManagerException(string.Format(Resources.Error_MethodExecute, "ResourceTypes.GetResourceType", ex.Message), ex);
             }
+            if (resourcetype == null)
+            {
+                throw new ClusterManagerException(string.Format(Resources.Error_ParamNotExist, "Resourcetype", resourcetypeName));
+            }
+            return resourcetype;
         }
 
         /// <summary>
@@ -178,8 +184,8 @@ namespace ClusterAware
             }
             else
             {
-                // ExistResourceType swallows lookup failures, so a WMI error at this point
-                // surfaces as a not-exist error.
+                // ExistResourceType throws lookup failures, so a WMI error at this point surfaces
+                // as itself and not as a not-exist error.
                 if (!this.ExistResourceType(resClass.Name))
                 {
                     throw new ClusterManagerException(string.Format(Resources.Error_ParamNotExist, "ResourceType", resClass.Name));

@@ -68,10 +68,11 @@ namespace ClusterAwareAdmin
             }
         }
 
-        public new void Dispose()
+        public override void Dispose()
         {
-            // Dispose follows the same order as Disconnect; the members are declared with new, so
-            // a caller that holds this object as ClusterManager runs only the base versions.
+            // Dispose follows the same order as Disconnect. It overrides the base, so it also runs
+            // through a using block or a ClusterManager or IDisposable reference; Connect and
+            // Disconnect are declared with new, so such a caller runs only their base versions.
             base.Dispose();
 
             if (ClusterInfo != null)

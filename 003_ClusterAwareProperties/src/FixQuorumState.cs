@@ -9,7 +9,7 @@ namespace ClusterAwareProperties
         /// <summary>
         /// Unknown Values
         /// </summary>
-        Unknown = 0,
+        Unknown = -1,
 
         /// <summary>
         /// Cluster was started normally, not intervening in quorum.

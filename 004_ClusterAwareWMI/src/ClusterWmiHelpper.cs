@@ -518,12 +518,12 @@ namespace ClusterAwareWMI
                 scope.Connect();
             // nameResource goes into the inner path literal as is, so a name holding a quote or
             // backslash changes the query.
-            ObjectQuery oQueryResource = new ObjectQuery("SELECT * FROM MSCluster_ResourceToDependentResource WHERE Antecedent = \"MSCluster_Resource.Name='" + nameResource + "'\"");
+            ObjectQuery oQueryResource = new ObjectQuery("SELECT * FROM MSCluster_ResourceToDependentResource WHERE Dependent = \"MSCluster_Resource.Name='" + nameResource + "'\"");
             ManagementObjectSearcher searcherresource = new ManagementObjectSearcher(scope, oQueryResource);
             var queryCollectionResource = searcherresource.Get();
-            // The Antecedent filter selects links where nameResource is the antecedent, and the
-            // Dependent side of each link is what gets returned.
-            var res = queryCollectionResource.Cast<ManagementObject>().Select(s => s["Dependent"].ToString().Replace("MSCluster_Resource.Name=\"", "").Replace("\"", "")).ToList();
+            // The Dependent filter selects links where nameResource is the dependent, and the
+            // Antecedent side of each link, the resource it depends on, is what gets returned.
+            var res = queryCollectionResource.Cast<ManagementObject>().Select(s => s["Antecedent"].ToString().Replace("MSCluster_Resource.Name=\"", "").Replace("\"", "")).ToList();
             return res.Select(resource => GetResource(resource.Replace("\\\\", "\\"), scope)).ToArray();
         }
 

@@ -203,8 +203,7 @@ namespace ClusterAware.Tests
             Assert.Throws<ClusterManagerException>(() => admin.Resources.AddDependency("FS Share", "NoResource"));
 
             admin.Resources.SetDependencies("FS Share", "[FS IP Address]");
-            Assert.Equal(new[] { "FS Share" }, admin.Resources.GetDependenciesResource("FS IP Address").Select(r => r.Name));
-            Assert.Empty(admin.Resources.GetDependenciesResource("Cluster Disk 2"));
+            Assert.Equal(new[] { "FS IP Address" }, admin.Resources.GetDependenciesResource("FS Share").Select(r => r.Name));
         }
 
         [Fact]

@@ -87,6 +87,11 @@ namespace ClusterAware.Tests
             other.Groups.Delete("Later");
             cached.Refresh(RefreshOption.Groups);
             Assert.False(cached.Groups.ExistGroup("Later"));
+
+            // A name that is gone is refreshed into the cache as nothing, and disconnects cleanly.
+            cached.Refresh(RefreshOption.Groups, "Later");
+            cached.Disconnect();
+            Assert.False(cached.IsConnected);
         }
 
         [Fact]
@@ -181,7 +186,7 @@ namespace ClusterAware.Tests
             Assert.Throws<ClusterManagerException>(() => new ClusterManager().Groups.ExistGroup("FileServer1"));
             var manager = Connect();
             Assert.Throws<ClusterManagerException>(() => manager.Groups.GetGroup(""));
-            Assert.Null(manager.Groups.GetGroup("NoGroup"));
+            Assert.Throws<ClusterManagerException>(() => manager.Groups.GetGroup("NoGroup"));
             Assert.Throws<ClusterManagerException>(() => Connect(true).Groups.GetGroup("NoGroup"));
         }
 
@@ -234,7 +239,8 @@ namespace ClusterAware.Tests
             Assert.Equal(RestartAct.RestartNotify, share.RestartAction);
 
             Assert.Equal("[FS IP Address] and [Cluster Disk 2]", manager.Resources.GetDependencieseExpression("FS Share"));
-            Assert.Equal(new[] { "FS Share" }, manager.Resources.GetDependenciesResource("Cluster Disk 2").Select(r => r.Name));
+            Assert.Equal(new[] { "FS IP Address", "Cluster Disk 2" }, manager.Resources.GetDependenciesResource("FS Share").Select(r => r.Name));
+            Assert.Empty(manager.Resources.GetDependenciesResource("Cluster Disk 2"));
             Assert.Equal(new[] { "Disk 2" }, manager.Resources.GetDisks("Cluster Disk 2").Select(d => d.Name));
             Assert.Equal(new[] { "NODE1", "NODE2" }, manager.Resources.GetPossibleOwnerNode("FS Share").Select(n => n.Name));
         }
@@ -246,7 +252,7 @@ namespace ClusterAware.Tests
             var manager = Connect();
             Assert.Throws<ClusterManagerException>(() => manager.Resources.GetDependencieseExpression("FS Share"));
             Assert.Throws<ClusterManagerException>(() => manager.Resources.GetDisks("Cluster Disk 2"));
-            Assert.Single(manager.Resources.GetDependenciesResource("FS IP Address"));
+            Assert.Equal(2, manager.Resources.GetDependenciesResource("FS Share").Length);
         }
 
         [Fact]
@@ -254,6 +260,7 @@ namespace ClusterAware.Tests
         {
             var manager = Connect();
             Assert.Throws<ClusterManagerException>(() => manager.Resources.GetResource(null));
+            Assert.Throws<ClusterManagerException>(() => manager.Resources.GetResource("NoResource"));
             Assert.Throws<ClusterManagerException>(() => manager.Resources.TakeOffline("NoResource", 10));
             Assert.Throws<ClusterManagerException>(() => manager.Resources.MoveToNewGroup("FS Share", "NoGroup"));
             Assert.Throws<ClusterManagerException>(() => manager.Resources.GetDependencieseExpression("NoResource"));
@@ -299,6 +306,7 @@ namespace ClusterAware.Tests
             var manager = Connect(cacheInstances);
             Assert.True(manager.Nodes.ExistNode("NODE1"));
             Assert.False(manager.Nodes.ExistNode("NODE9"));
+            Assert.Throws<ClusterManagerException>(() => manager.Nodes.GetNode("NODE9"));
             Assert.Equal(2, manager.Nodes.GetNodes().Length);
             var node = manager.Nodes.GetNode("NODE1");
             Assert.Equal(NodeState.Up, node.State);
@@ -327,6 +335,7 @@ namespace ClusterAware.Tests
             var manager = Connect(cacheInstances);
             Assert.True(manager.ResourceTypes.ExistResourceType("IP Address"));
             Assert.False(manager.ResourceTypes.ExistResourceType("NoType"));
+            Assert.Throws<ClusterManagerException>(() => manager.ResourceTypes.GetResourceType("NoType"));
             Assert.Equal(5, manager.ResourceTypes.GetResourceTypes().Length);
             Assert.Equal("clusres2.dll", manager.ResourceTypes.GetResourceType("File Server").DllName);
             Assert.Equal(new[] { "Cluster IP Address", "FS IP Address" }, manager.ResourceTypes.GetResources("IP Address").Select(r => r.Name).OrderBy(n => n));
@@ -340,6 +349,7 @@ namespace ClusterAware.Tests
             var manager = Connect(cacheInstances);
             Assert.True(manager.Networks.ExistNetwork("Cluster Network 1"));
             Assert.False(manager.Networks.ExistNetwork("NoNetwork"));
+            Assert.Throws<ClusterManagerException>(() => manager.Networks.GetNetwork("NoNetwork"));
             Assert.Equal(2, manager.Networks.GetNetworks().Length);
             var network = manager.Networks.GetNetwork("Cluster Network 2");
             Assert.Equal(RolesNetwork.InternalUse, network.Role);
@@ -347,6 +357,7 @@ namespace ClusterAware.Tests
             Assert.Equal("192.168.1.0", network.Address);
 
             Assert.True(manager.NetworksInterfaces.ExistNetworkInterface("NODE2 - Private"));
+            Assert.Throws<ClusterManagerException>(() => manager.NetworksInterfaces.GetNetworkInterface("NoInterface"));
             Assert.Equal(4, manager.NetworksInterfaces.GetNetworkInterfaces().Length);
             var iface = manager.NetworksInterfaces.GetNetworkInterface("NODE2 - Private");
             Assert.Equal("NODE2", iface.Node);
