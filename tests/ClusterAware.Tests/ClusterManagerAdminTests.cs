@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ClusterAware.Tests
 {
-    /// <summary>The jobs of ClusterManagerAdmin and the admin classes (002).</summary>
+    /// <summary>The jobs of ClusterManagerAdmin and the admin classes (ClusterAwareAdmin).</summary>
     public class ClusterManagerAdminTests : StandInTest
     {
         #region Cluster

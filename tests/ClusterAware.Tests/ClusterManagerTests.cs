@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ClusterAware.Tests
 {
-    /// <summary>The jobs of ClusterManager (001) and the WQL helper (004) behind them.</summary>
+    /// <summary>The jobs of ClusterManager (ClusterAware) and the WQL helper (ClusterAwareWMI) behind them.</summary>
     public class ClusterManagerTests : StandInTest
     {
         private static ClusterManager Connect(bool cacheInstances = false)
