@@ -340,8 +340,8 @@ namespace ClusterAware
             foreach (var group in wmiHelper.GetGroups(this.ScopeManager))
                 this.GroupInstances.Add(group.Name, group);
 
-            foreach (var resouce in wmiHelper.GetResources(this.ScopeManager))
-                this.ResourceInstances.Add(resouce.Name, resouce);
+            foreach (var resource in wmiHelper.GetResources(this.ScopeManager))
+                this.ResourceInstances.Add(resource.Name, resource);
 
             foreach (var node in wmiHelper.GetNodes(this.ScopeManager))
                 this.NodeInstances.Add(node.Name, node);
@@ -408,8 +408,8 @@ namespace ClusterAware
                         // code that held the previous dictionary keeps the old, disposed contents.
                         DisposeManagementObjects(this.GroupInstances.Values);
                         this.GroupInstances = new Dictionary<string, GroupProperty>();
-                        foreach (var groupname in wmiHelperG.GetGroups(this.ScopeManager))
-                            this.GroupInstances.Add(groupname.Name, groupname);
+                        foreach (var group in wmiHelperG.GetGroups(this.ScopeManager))
+                            this.GroupInstances.Add(group.Name, group);
                     }
                     break;
 
@@ -428,8 +428,8 @@ namespace ClusterAware
                     {
                         DisposeManagementObjects(this.ResourceInstances.Values);
                         this.ResourceInstances = new Dictionary<string, ResourceProperty>();
-                        foreach (var resouce in wmiHelperR.GetResources(this.ScopeManager))
-                            this.ResourceInstances.Add(resouce.Name, resouce);
+                        foreach (var resource in wmiHelperR.GetResources(this.ScopeManager))
+                            this.ResourceInstances.Add(resource.Name, resource);
                     }
                     break;
 

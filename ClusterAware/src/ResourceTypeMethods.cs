@@ -71,8 +71,8 @@ namespace ClusterAware
 
             try
             {
-                ResourceTypeProperty restypes = new ClusterWmiHelpper().GetResourceType(resourceTypeName, _managerclass.ScopeManager);
-                return !(restypes == null);
+                ResourceTypeProperty resourceType = new ClusterWmiHelpper().GetResourceType(resourceTypeName, _managerclass.ScopeManager);
+                return resourceType != null;
             }
             catch (Exception ex)
             {

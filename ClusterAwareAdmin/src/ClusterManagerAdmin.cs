@@ -235,10 +235,10 @@ namespace ClusterAwareAdmin
             var returnValue = (NodeClusterState)(-1);
             try
             {
-                var objClsutser = CacheInstances ? ClusterInfo : new ClusterWmiHelpper().GetCluster(ScopeManager);
+                var cluster = CacheInstances ? ClusterInfo : new ClusterWmiHelpper().GetCluster(ScopeManager);
                 // GetNodeClusterState takes no input parameters, so null is passed for both the
                 // input and the options.
-                var outParams = objClsutser.Instance.InvokeMethod("GetNodeClusterState", null, null);
+                var outParams = cluster.Instance.InvokeMethod("GetNodeClusterState", null, null);
                 // The out parameter is parsed by its text, so a ClusterState value with no
                 // matching NodeClusterState member makes Enum.Parse throw, and that is wrapped
                 // like any other failure.

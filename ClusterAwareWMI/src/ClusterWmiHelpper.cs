@@ -234,10 +234,10 @@ namespace ClusterAwareWMI
             // The network interface path carries more than one key, so after the prefix and quotes
             // are removed the value is split on commas and only the first segment is kept as the
             // name passed to GetNetworkInterface.
-            var networkinterftaces = queryCollectionnode.Cast<ManagementObject>().Select(s => s["PartComponent"].ToString().Replace("MSCluster_NetworkInterface.DeviceID=", "").Replace("\"", "").Split(',')[0]).ToList();
+            var networkInterfaces = queryCollectionnode.Cast<ManagementObject>().Select(s => s["PartComponent"].ToString().Replace("MSCluster_NetworkInterface.DeviceID=", "").Replace("\"", "").Split(',')[0]).ToList();
             // Each interface costs one more WMI round trip, and an entry is null when no interface
             // has that exact name.
-            return networkinterftaces.Select(net => GetNetworkInterface(net, scope)).ToArray();
+            return networkInterfaces.Select(net => GetNetworkInterface(net, scope)).ToArray();
         }
         /// <summary>
         /// Get resources of the group 'nameGroup'
