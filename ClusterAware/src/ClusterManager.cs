@@ -239,7 +239,6 @@ namespace ClusterAware
             // members that need the cluster only work after Connect.
             this.ManagerInstance = this;
             this._resourceMethods = new ResourceMethods(this);
-            this._resourceMethods = new ResourceMethods(this);
             this._groupMethods = new GroupMethods(this);
             this._nodeMethods = new NodeMethods(this);
             this._resourceTypeMethods = new ResourceTypeMethods(this);

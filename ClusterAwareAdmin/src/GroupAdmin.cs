@@ -213,7 +213,7 @@ namespace ClusterAwareAdmin
                     group.Instance.InvokeMethod("DestroyGroup", inParams, null);
 
                     // If the caller has requested notification, refresh the instance
-                    if (_managerclass.CacheInstances && _managerclass.CacheInstances)
+                    if (_managerclass.CacheInstances)
                     {
                         _managerclass.GroupInstances.Remove(groupName);
                         foreach (string resourcename in resourcenames)

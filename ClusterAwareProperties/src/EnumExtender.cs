@@ -46,7 +46,7 @@ namespace ClusterAwareProperties
           var fields = typeof(TU).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.GetField);
           // The first member whose value text matches wins, so with duplicate values the earlier
           // declared member is returned.
-          foreach (var field in fields.Where(field => value.ToString() == Convert.ChangeType(field.GetValue(null), field.GetValue(null).GetType()).ToString()))
+          foreach (var field in fields.Where(field => value.ToString() == field.GetValue(null).ToString()))
           {
             objenum = (TU)field.GetValue(null);
             break;

@@ -20,7 +20,7 @@ namespace ClusterAwareWMI
             // pass a scope that is not connected yet.
             if (!scope.IsConnected)
                 scope.Connect();
-                ManagementScope cimScope = scope.Clone();
+            ManagementScope cimScope = scope.Clone();
             // Win32_OperatingSystem lives in root\CIMV2, not in the cluster namespace, so the
             // cloned scope keeps the same server and credentials and only the namespace part of
             // the path is swapped. The match is case sensitive, so a path written with other
@@ -32,7 +32,7 @@ namespace ClusterAwareWMI
 
             // Only the first instance is read; when the query returns nothing, the default
             // WindowsOperationSystem value is returned.
-            var operationsys = queryCollection.Cast<ManagementObject>().Select(queryObj => queryObj).FirstOrDefault();
+            var operationsys = queryCollection.Cast<ManagementObject>().FirstOrDefault();
             WindowsOperationSystem windowsOS = new WindowsOperationSystem();
             if (operationsys != null)
             {
