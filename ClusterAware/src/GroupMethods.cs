@@ -406,9 +406,7 @@ namespace ClusterAware
                 throw new ClusterManagerException(string.Format(Resources.Error_ParamEmpty, "groupName"));
             try
             {
-                var wmihelpper =new ClusterWmiHelpper();
-                var resources =wmihelpper.FindResourcesByGroup(groupName, ManagerInstance.ScopeManager);
-                return resources;
+                return new ClusterWmiHelpper().FindResourcesByGroup(groupName, ManagerInstance.ScopeManager);
             }
             catch (Exception ex)
             {
@@ -429,9 +427,7 @@ namespace ClusterAware
                 throw new ClusterManagerException(string.Format(Resources.Error_ParamEmpty, "groupName"));
             try
             {
-                var wmihelpper = new ClusterWmiHelpper();
-                var node = wmihelpper.FindActiveNodeByGroup(groupName, ManagerInstance.ScopeManager);
-                return node;
+                return new ClusterWmiHelpper().FindActiveNodeByGroup(groupName, ManagerInstance.ScopeManager);
             }
             catch (Exception ex)
             {
@@ -452,9 +448,7 @@ namespace ClusterAware
                 throw new ClusterManagerException(string.Format(Resources.Error_ParamEmpty, "groupName"));
             try
             {
-                var wmihelpper = new ClusterWmiHelpper();
-                var nodos = wmihelpper.FindPreferredNodeByGroup(groupName, ManagerInstance.ScopeManager);
-                return nodos;
+                return new ClusterWmiHelpper().FindPreferredNodeByGroup(groupName, ManagerInstance.ScopeManager);
             }
             catch (Exception ex)
             {

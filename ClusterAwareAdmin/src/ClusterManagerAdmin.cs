@@ -48,8 +48,7 @@ namespace ClusterAwareAdmin
 
             if (IsConnected)
             {
-                var wmi = new ClusterWmiHelpper();
-                ClusterInfo = wmi.GetCluster(ScopeManager);
+                ClusterInfo = new ClusterWmiHelpper().GetCluster(ScopeManager);
             }
         }
 
@@ -230,9 +229,8 @@ namespace ClusterAwareAdmin
                 throw new ClusterManagerException(Properties.Resources.Error_NotConnected);
             }
 
-            // The -1 cast is only a placeholder; every failure path throws, so the value is never
-            // returned.
-            var returnValue = (NodeClusterState)(-1);
+            // Unknown is only a placeholder; every failure path throws, so it is never returned.
+            var returnValue = NodeClusterState.Unknown;
             try
             {
                 var cluster = CacheInstances ? ClusterInfo : new ClusterWmiHelpper().GetCluster(ScopeManager);

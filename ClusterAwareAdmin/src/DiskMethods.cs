@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 
@@ -74,7 +73,7 @@ namespace ClusterAwareAdmin
             }
             catch
             {
-                return new List<DiskProperty>().ToArray();
+                return new DiskProperty[0];
             }
         }
 
@@ -145,7 +144,7 @@ namespace ClusterAwareAdmin
             }
             catch
             {
-                return new List<DiskProperty>().ToArray();
+                return new DiskProperty[0];
             }
         }
 
